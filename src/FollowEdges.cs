@@ -23,9 +23,14 @@ public class FollowEdges : MonoBehaviour {
 	}
 
 	void FixedUpdate () {
-		// The second argument is passed as a direction, so it is a world position rather than an
-		// offset. Any hit within 1 unit turns the object instead of moving it.
-		if (Physics.Raycast(transform.position + DIRECTIONS[CurrentDirection], transform.position + DIRECTIONS[CurrentDirection] + DIRECTIONS[CurrentDirection], 1)) {
+		//disable update if the input is paused
+		if (Registry.INPUT_PAUSED)
+		{
+			return;
+		}
+
+		// Casts along the heading; any hit within 1 unit turns the object instead of moving it.
+		if (Physics.Raycast(transform.position + DIRECTIONS[CurrentDirection], DIRECTIONS[CurrentDirection], 1)) {
 			if (rotateClockwise)
 				CurrentDirection = (CurrentDirection + 1) % 4;
 			else {

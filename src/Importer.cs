@@ -8,9 +8,10 @@ using System.IO;
 public class Importer : MonoBehaviour {
 
 	public GUIText textPrefab;
+	public string levelFile;
 	// Use this for initialization
 	void Start () {
-
+		ParseAGFile(levelFile);
 	}
 
 	/// <summary>

@@ -30,13 +30,11 @@ public class LevelGridBuilder : MonoBehaviour {
 		for (int m = 0; m < compiledGrid.GetLength(0); m++) {
 			for(int n = 0; n < compiledGrid.GetLength(1); n++) {
 				if(compiledGrid[m,n] == 1) {
-					// Dividing by 20 assumes 20 cells per tile for zone lookup. This differs from
-					// the 20-unit world spacing used elsewhere, where each cell is 2 units.
-					addWalls(compiledGrid, m, n, 2.0f, true, 0, zonemap.map[m / 20,n / 20]);
+					addWalls(compiledGrid, m, n, 2.0f, true, 0, zonemap.map[m / Tile.TILE_WIDTH,n / Tile.TILE_HEIGHT]);
 				}
 
 				if(compiledGrid[m,n] == 2) {
-					addWalls(compiledGrid, m, n, 2.0f, true, 0, zonemap.map[m / 20,n / 20]);
+					addWalls(compiledGrid, m, n, 2.0f, true, 0, zonemap.map[m / Tile.TILE_WIDTH,n / Tile.TILE_HEIGHT]);
 				}
 			}
 		}
