@@ -28,7 +28,7 @@ public static class Program {
 		foreach (string point in args.Skip(1)) {
 			float[] xyz = point.Split(',').Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
 			Vector3 target = new Vector3(xyz[0], xyz[1], xyz[2]);
-			while (player.transform.position.x != target.x || player.transform.position.y != target.y || player.transform.position.z != target.z) {
+			while (!player.transform.position.Equals(target)) {
 				player.transform.position = Vector3.MoveTowards(player.transform.position, target, WALK);
 				Scene.Step(FRAME);
 			}
@@ -39,7 +39,7 @@ public static class Program {
 		}
 	}
 
-	static GameObject[] Named(string name) {
+	public static GameObject[] Named(string name) {
 		return Scene.objects.Where(g => g.name == name).ToArray();
 	}
 

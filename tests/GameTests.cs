@@ -26,10 +26,6 @@ public class GameTests {
 		Scene.Step(0.02f);
 	}
 
-	static GameObject[] Named(string name) {
-		return Scene.objects.Where(g => g.name == name).ToArray();
-	}
-
 	static string[] Behaviours(GameObject g) {
 		return g.components.OfType<MonoBehaviour>().Select(c => c.GetType().Name).ToArray();
 	}
@@ -57,14 +53,14 @@ public class GameTests {
 		Assert.Equal(new Vector3(0.5f, 0.5f, 0.5f), preview.transform.localScale);
 		Scene.Step(1);
 		Assert.Equal(90, preview.transform.eulerAngles.y);
-		Assert.True(Named("_ObjectiveCam1")[0].active);
-		Assert.False(Named("_ObjectiveCam2")[0].active);
+		Assert.True(Program.Named("_ObjectiveCam1")[0].active);
+		Assert.False(Program.Named("_ObjectiveCam2")[0].active);
 	}
 
 	[Fact]
 	public void BuildsTheGeometryWithEachZonesTextures() {
 		Load(LEVEL);
-		GameObject[] pieces = Named("piece(Clone)");
+		GameObject[] pieces = Program.Named("piece(Clone)");
 		GameObject[] floors = pieces.Where(g => g.renderer != null && g.transform.localScale.y < 1).ToArray();
 		GameObject[] walls = pieces.Where(g => g.transform.localScale.y == 5).ToArray();
 		Assert.Equal(268, floors.Length);
@@ -73,9 +69,9 @@ public class GameTests {
 		// Zone 1 holds the tiles from z = 20 on.
 		Assert.All(floors, g => Assert.Equal(g.transform.position.z > 20 ? "grass_floor" : "stone_floor", g.renderer.material.mainTexture.name));
 		Assert.All(walls, g => Assert.Equal(g.transform.position.z >= 20 ? "hedge_wall" : "stone_wall", g.renderer.material.mainTexture.name));
-		Assert.Equal(new Vector3(9, 0, 9), Named("rock(Clone)").Single().transform.position);
-		Assert.Equal(new Vector3(9, 0, 29), Named("tree(Clone)").Single().transform.position);
-		AudioSource[] sounds = Named("audio(Clone)").Select(g => g.GetComponent<AudioSource>()).ToArray();
+		Assert.Equal(new Vector3(9, 0, 9), Program.Named("rock(Clone)").Single().transform.position);
+		Assert.Equal(new Vector3(9, 0, 29), Program.Named("tree(Clone)").Single().transform.position);
+		AudioSource[] sounds = Program.Named("audio(Clone)").Select(g => g.GetComponent<AudioSource>()).ToArray();
 		Assert.Equal(new[] { "drips", "wind", "drips", "wind" }, sounds.Select(s => s.clip.name));
 		Assert.All(sounds, s => Assert.True(s.isPlaying));
 		Assert.Equal(new Vector3(31, 0, 11), sounds[2].transform.position);
@@ -90,7 +86,7 @@ public class GameTests {
 		Assert.Equal(new[] { new Vector3(15, 1, 15), new Vector3(34, 1, 24) }, pickups.Select(g => g.transform.position));
 		Assert.All(enemies, g => Assert.Equal(new[] { "FollowEdges", "Chase", "KillTarget" }, Behaviours(g)));
 		Assert.All(pickups, g => Assert.Equal(new[] { "Avoid", "Collectible", "Exit" }, Behaviours(g)));
-		GameObject[] models = Named("gem(Clone)").Where(m => m.transform.parent != null).ToArray();
+		GameObject[] models = Program.Named("gem(Clone)").Where(m => m.transform.parent != null).ToArray();
 		Assert.Equal(pickups.Select(g => g.transform), models.Select(m => m.transform.parent));
 		Assert.All(models, m => Assert.Equal(new Vector3(0.5f, 0.5f, 0.5f), m.transform.localScale));
 		pickups[0].transform.position = new Vector3(0, 1, 0);

@@ -331,7 +331,7 @@ namespace UnityEngine {
 					Collider a = colliders[i], b = colliders[j];
 					if ((!a.isTrigger && !b.isTrigger) || a.gameObject == b.gameObject) continue;
 					Tuple<Collider, Collider> pair = Tuple.Create(a, b);
-					if (!Live(a) || !Live(b) || !Overlap(a, b)) touching.Remove(pair);
+					if (!Overlap(a, b) || !Live(a) || !Live(b)) touching.Remove(pair);
 					else if (touching.Add(pair)) {
 						Trigger(a, b);
 						Trigger(b, a);
