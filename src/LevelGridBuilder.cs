@@ -112,6 +112,8 @@ public class LevelGridBuilder : MonoBehaviour {
 					if(_tile.grid[k,m] == tgt) {
 						topx = k; // We don't need to mark topy as a final value, since we can reach this point only if a higher k is a good value. therefore, topy will be the highest point we found
 						seen[k,m] = true;
+					} else {
+						break; // End of this row's block; a later block past the gap gets its own model
 					}
 					
 				}
@@ -129,6 +131,7 @@ public class LevelGridBuilder : MonoBehaviour {
 		FileStream fs = new FileStream(texString, FileMode.Open, FileAccess.Read);
 		byte[] data = new byte[fs.Length];
 			fs.Read(data, 0,(int)fs.Length);
+			fs.Close();
 			tex.LoadImage(data);
 		return tex;
 	}

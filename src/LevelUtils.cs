@@ -24,7 +24,7 @@ public class LevelUtils {
 	}
 
 	/// <summary>
-	/// Pathfinding over the compiled cells using 8 neighbours and step cost 1. Returns the number
+	/// Pathfinding over the open compiled cells using 8 neighbours and step cost 1. Returns the number
 	/// of steps, or -1 if no path is found or after 150 expansions.
 	/// </summary>
 	public static int distanceBetween(LevelGrid _grid, Vector2 _start, Vector2 _finish) {
@@ -69,11 +69,12 @@ public class LevelUtils {
 					int x = next.x + i;
 					int y = next.y + j;
 					
-					// The last row and column are never entered because of the -1 bounds.
-					if (x < 0 || y < 0 || x >= grid.GetLength (0) - 1 || y >= grid.GetLength (1) - 1)
+					if (x < 0 || y < 0 || x >= grid.GetLength (0) || y >= grid.GetLength (1))
 						continue;
 					
-					// Cell values are not checked here, so walls do not block paths.
+					// Blocked cells, which the walls close off, are not entered.
+					if (grid[x,y] == 0)
+						continue;
 					Node candidate = new Node (x, y, next);
 
 					float gscore = next.gscore + 1;

@@ -105,13 +105,17 @@ public class GameTests {
 	[Fact]
 	public void MeasuresTheDistanceBetweenTilesUpToTheSearchCap() {
 		LevelGrid l = new LevelGrid(1, 20);
-		l.grid[0,0] = TileLibrary.getTile(1);
-		l.grid[0,1] = TileLibrary.getTile(1);
+		for (int y = 0; y < 20; y++) l.grid[0,y] = TileLibrary.getTile(1);
 		Assert.Equal(10, l.distance(0, 0, 0, 1));
 		Assert.Equal(0, l.distance(0, 1, 0, 1));
 		// The search gives up after 150 expansions.
 		Assert.Equal(140, LevelUtils.distanceBetween(l, new Vector2(0, 0), new Vector2(0, 140)));
 		Assert.Equal(-1, LevelUtils.distanceBetween(l, new Vector2(0, 0), new Vector2(0, 160)));
+		// A blocked tile walls the two floors apart.
+		LevelGrid walled = new LevelGrid(1, 3);
+		walled.grid[0,0] = TileLibrary.getTile(1);
+		walled.grid[0,2] = TileLibrary.getTile(1);
+		Assert.Equal(-1, walled.distance(0, 0, 0, 2));
 	}
 
 	[Fact]
@@ -120,6 +124,11 @@ public class GameTests {
 		bool[,] seen = new bool[10, 10];
 		Assert.Equal(new Vector4(4, 4, 4, 4), new LevelGridBuilder().getCenterAndDims(t, 3, 3, 2, seen));
 		Assert.True(seen[6,6]);
+		// A second block past a gap in the same row stays apart.
+		t.grid[8,6] = 2;
+		seen = new bool[10, 10];
+		Assert.Equal(new Vector4(4, 4, 4, 4), new LevelGridBuilder().getCenterAndDims(t, 3, 3, 2, seen));
+		Assert.False(seen[8,6]);
 		Assert.Equal(new Vector4(5, 5, 4, 4), LevelGridBuilder.getCenterAndScale(t.grid, 3, 3, 2));
 	}
 
