@@ -123,7 +123,7 @@ public class LevelGridBuilder : MonoBehaviour {
 
 		}
 		
-		return new Vector4((float)(i + (topx - i) / 2), (float)(j + (topy - j) / 2), 1 + topx - i, 1 + topy - j);
+		return new Vector4(i + (topx - i) / 2, j + (topy - j) / 2, 1 + topx - i, 1 + topy - j);
 	}
 	
 	public UnityEngine.Texture load(string texString) {
@@ -186,16 +186,16 @@ public class LevelGridBuilder : MonoBehaviour {
 		float maxy = 0;
 		List<Vector2> toInspect = new List<Vector2> ();
 		List<Vector2> inspected = new List<Vector2> ();
-		toInspect.Add (new Vector2 ((float)x, (float)y));
+		toInspect.Add (new Vector2 (x, y));
 		while(toInspect.Count > 0) {
 			Vector2 point = toInspect[0];
 			toInspect.RemoveAt(0);
 			inspected.Add(point);
 			// Both membership checks scan lists, so large regions cost quadratic time.
-			if(point.x < minx) minx = (int)point.x;
-			if(point.x > maxx) maxx = (int)point.x;
-			if(point.y < miny) miny = (int)point.y;
-			if(point.y > maxy) maxy = (int)point.y;
+			if(point.x < minx) minx = point.x;
+			if(point.x > maxx) maxx = point.x;
+			if(point.y < miny) miny = point.y;
+			if(point.y > maxy) maxy = point.y;
 			for(int x1 = -1; x1 < 2; x1++) {
 				for(int y1 = -1; y1 < 2; y1++) {
 					if(x1 == 0 && y1 == 0) continue;
@@ -228,8 +228,8 @@ public class LevelGridBuilder : MonoBehaviour {
 		maxx++;
 		maxy++;
 		
-		float xcenter = (float)minx + (maxx - minx) / 2f;
-		float ycenter = (float)miny + (maxy - miny) / 2f;
+		float xcenter = minx + (maxx - minx) / 2f;
+		float ycenter = miny + (maxy - miny) / 2f;
 		float xscale = maxx - minx;
 		float yscale = maxy - miny;
 		Vector4 midscale = new Vector4(xcenter, ycenter, xscale, yscale);

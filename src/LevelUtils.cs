@@ -149,11 +149,11 @@ public class LevelUtils {
 		for (int i = 0; i < _tile.grid.GetLength(0); i++) {
 			for(int j = 0; j < _tile.grid.GetLength(1); j++) {
 				if(_tile.grid[i,j] > 0) {
-					return new Vector2((float)(off_x * _tile.grid.GetLength(0) + i), (float)(off_y * _tile.grid.GetLength(1) + j));
+					return new Vector2(off_x * _tile.grid.GetLength(0) + i, off_y * _tile.grid.GetLength(1) + j);
 				}
 			}
 		}
 
-		return new Vector2 ((float)0, (float)0);
+		return new Vector2 (0, 0);
 	}
 }
