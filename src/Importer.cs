@@ -121,14 +121,12 @@ public class Importer : MonoBehaviour {
 				//floor texture
 				string floortex = lines[++i];
 				Debug.Log(floortex);
-				Texture2D floortexc = (Texture2D)Resources.Load("textures/"+floortex);
-				z.floorTexture = floortexc;
+				z.floorTexture = (Texture2D)Resources.Load("textures/"+floortex);
 
 				//wall texture
 				string walltex = lines[++i];
 				Debug.Log(walltex);
-				Texture2D walltexc = (Texture2D)Resources.Load("textures/"+walltex);
-				z.wallTexture = walltexc;
+				z.wallTexture = (Texture2D)Resources.Load("textures/"+walltex);
 
 				z.final_scenery = new Scenery3D(lines[++i]);
 			

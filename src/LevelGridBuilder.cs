@@ -232,8 +232,6 @@ public class LevelGridBuilder : MonoBehaviour {
 		float ycenter = miny + (maxy - miny) / 2f;
 		float xscale = maxx - minx;
 		float yscale = maxy - miny;
-		Vector4 midscale = new Vector4(xcenter, ycenter, xscale, yscale);
-		
-		return midscale;
+		return new Vector4(xcenter, ycenter, xscale, yscale);
 	}
 }

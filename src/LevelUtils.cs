@@ -29,10 +29,7 @@ public class LevelUtils {
 	/// </summary>
 	public static int distanceBetween(LevelGrid _grid, Vector2 _start, Vector2 _finish) {
 		int[,] grid = _grid.getCompiledGrid ();
-		int x_finish = (int) _finish.x;
-		int y_finish = (int) _finish.y;
-
-		Node final = new Node (x_finish, y_finish);
+		Node final = new Node ((int) _finish.x, (int) _finish.y);
 
 		List<Node> open = new List<Node>();
 		List<Node> closed = new List<Node> ();
