@@ -19,7 +19,7 @@ public class FollowEdges : MonoBehaviour {
 
 	void Start() {
 		// Range with integer bounds excludes the maximum, so the start is 0 to 2 and never WEST.
-		CurrentDirection = UnityEngine.Random.Range (0, 3);
+		CurrentDirection = UnityEngine.Random.Range (NORTH, WEST);
 	}
 
 	void FixedUpdate () {
@@ -36,7 +36,7 @@ public class FollowEdges : MonoBehaviour {
 			else {
 				CurrentDirection--;
 				// Wraps counterclockwise turning from NORTH back to WEST.
-				if (CurrentDirection < 0) CurrentDirection = 3;
+				if (CurrentDirection < 0) CurrentDirection = WEST;
 			}
 		}
 		else
