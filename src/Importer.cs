@@ -64,13 +64,13 @@ public class Importer : MonoBehaviour {
 
 				// parse grid lines until we hit the next '#' tag
 				while (!line.StartsWith("#")) {
-					string [] tokz = line.Split(',');
+					string [] tokens = line.Split(',');
 
 					// The last token of each row is skipped, so rows are expected to end with a
 					// trailing comma.
-					for(int j = 0; j < tokz.Length - 1; j++) {
+					for(int j = 0; j < tokens.Length - 1; j++) {
 						int tilenum;
-						int.TryParse(tokz[j], out tilenum);
+						int.TryParse(tokens[j], out tilenum);
 						// Rows of the file fill the first index of grid, so the file's row count
 						// must not exceed tile_width.
 						l.grid[y, j] = TileLibrary.getTile(tilenum);
@@ -97,11 +97,11 @@ public class Importer : MonoBehaviour {
 
 				// parse grid lines until we hit the next '#' tag
 				while (!line.StartsWith("#")) {
-					string [] tokz = line.Split(',');
+					string [] tokens = line.Split(',');
 
-					for(int j = 0; j < tokz.Length - 1; j++) {
+					for(int j = 0; j < tokens.Length - 1; j++) {
 						int zone_id;
-						int.TryParse(tokz[j], out zone_id);
+						int.TryParse(tokens[j], out zone_id);
 						zm.map[y, j] = zone_id;
 					}
 					line = lines [++i];
@@ -196,7 +196,7 @@ public class Importer : MonoBehaviour {
 
 				string line = lines[++i];
 
-				List<string> compone = new List<string>();
+				List<string> components = new List<string>();
 
 				while(!line.StartsWith("#")) {
 
@@ -221,12 +221,12 @@ public class Importer : MonoBehaviour {
 						}
 					}
 
-					compone.Add(line);
+					components.Add(line);
 					line = lines[++i]; 
 
 
 				}
-				pp.components.Add (compone);
+				pp.components.Add (components);
 				// Same step back as in the grid sections, so the outer loop sees the next '#' tag.
 				i--;
 

@@ -17,13 +17,13 @@ public class LevelGridBuilder : MonoBehaviour {
 	// Builds geometry from a LevelGrid
 	public void build(LevelGrid _levelgrid, ZoneMap zonemap, ZonePlan plan) {
 		parent = GameObject.Find ("GeometryParent");
-		Tile[,] iter = _levelgrid.grid;
+		Tile[,] tiles = _levelgrid.grid;
 		currentPlan = plan;
-		for(int i = 0; i < iter.GetLength(0); i++) {
-			for(int j = 0; j < iter.GetLength(1); j++) {
+		for(int i = 0; i < tiles.GetLength(0); i++) {
+			for(int j = 0; j < tiles.GetLength(1); j++) {
 				// The zone map uses the same [i,j] indexing as the tile grid and must be at least
 				// as large.
-				buildTile(iter[i,j], i, j, zonemap.map[i,j]);
+				buildTile(tiles[i,j], i, j, zonemap.map[i,j]);
 			}
 		}
 		int[,] compiledGrid = _levelgrid.getCompiledGrid();
